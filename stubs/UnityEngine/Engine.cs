@@ -65,7 +65,8 @@ namespace UnityEngine
 
         static void Send(string message)
         {
-            foreach (var b in Behaviours().Where(b => b.started)) Send(b.gameObject, message);
+            foreach (var b in Behaviours())
+                if (b.started && Alive(b.gameObject)) b.Send(message);
         }
 
         internal static void Send(GameObject obj, string message, params object[] args)
