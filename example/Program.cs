@@ -7,17 +7,17 @@ SceneManager.builds[0] = Level.Title;
 SceneManager.builds[1] = Level.Stage;
 SceneManager.builds[2] = Level.Stage;
 SceneManager.LoadScene(0);
+var held = new Dictionary<string, (string axis, float value)>
+{
+    ["right"] = ("Horizontal", 1), ["left"] = ("Horizontal", -1), ["up"] = ("Vertical", 1), ["down"] = ("Vertical", -1),
+};
+var pressed = new Dictionary<string, string> { ["jump"] = "Jump", ["fire"] = "Fire1", ["migi"] = "migi", ["hidari"] = "hidari" };
 int frame = 0;
 for (string line; (line = Console.ReadLine()) != null;)
 {
     var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
     if (words.Length == 0) continue;
     int n = words.Length > 1 && int.TryParse(words[1], out var count) ? count : 1;
-    var held = new Dictionary<string, (string axis, float value)>
-    {
-        ["right"] = ("Horizontal", 1), ["left"] = ("Horizontal", -1), ["up"] = ("Vertical", 1), ["down"] = ("Vertical", -1),
-    };
-    var pressed = new Dictionary<string, string> { ["jump"] = "Jump", ["fire"] = "Fire1", ["migi"] = "migi", ["hidari"] = "hidari" };
     if (held.TryGetValue(words[0], out var hold)) Input.SetAxis(hold.axis, hold.value);
     else if (pressed.TryGetValue(words[0], out var button)) Input.PressButton(button);
     else if (words[0] != "wait")

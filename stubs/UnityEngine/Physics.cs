@@ -174,7 +174,6 @@ namespace UnityEngine
             var colliders = Colliders();
             foreach (var body in Engine.scene.Where(Engine.Alive).Select(g => g.GetComponent<Rigidbody2D>()).Where(b => b != null).ToList())
                 body.Step(colliders);
-            colliders = Colliders();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
