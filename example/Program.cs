@@ -50,7 +50,7 @@ public static class Level
 
     public static BoxCollider2D Box(string name, string tag, float x, float y, float width, float height, bool trigger = false)
     {
-        var box = Thing(name, tag, x, y, Ground).AddComponent<BoxCollider2D>();
+        var box = Thing(name, tag, x, y, trigger ? 0 : Ground).AddComponent<BoxCollider2D>();
         box.size = new Vector2(width, height);
         box.isTrigger = trigger;
         return box;
@@ -61,7 +61,8 @@ public static class Level
     {
         Box("block", "zimen", x, y, width, height);
         bool wall = faceX != 0;
-        Box("magnet", tag, x + faceX * width / 2, y + faceY * height / 2, wall ? 4 : width, wall ? height : 4, true);
+        var face = Box("magnet", tag, x + faceX * width / 2, y + faceY * height / 2, wall ? 4 : width, wall ? height : 4, true);
+        face.gameObject.layer = Ground;
     }
 
     /// <summary>An effect template, held outside the running scene as a prefab is.</summary>
