@@ -134,8 +134,8 @@ public static class Level
         falling.gameObject.AddComponent<otiborukku>().ol = 1 << PlayerLayer;
         var moving = Box("moving block", "zimen", 230, -60, 32, 8).gameObject;
         moving.AddComponent<Rigidbody2D>().isKinematic = true;
-        moving.AddComponent<Movementblock>().movePoint = new[] { Thing("point", "Untagged", 230, -60), Thing("point", "Untagged", 230, 20) };
-        moving.GetComponent<Movementblock>().speed = 30;
+        var mover = moving.AddComponent<Movementblock>();
+        (mover.movePoint, mover.speed) = (new[] { Thing("point", "Untagged", 230, -60), Thing("point", "Untagged", 230, 20) }, 30);
         var goal = Box("goal", "Untagged", 290, -80, 16, 24, true).gameObject;
         goal.AddComponent<Animator>();
         goal.AddComponent<Goal_script>().anmaku = Thing("anmaku", "Untagged", 0, 0);

@@ -9,7 +9,7 @@ public class LevelObjectTests
 {
     public LevelObjectTests() => Engine.Reset();
 
-    internal static Rigidbody2D Body(string tag, float x, float y)
+    static Rigidbody2D Body(string tag, float x, float y)
     {
         var body = Level.Thing("body", tag, x, y).AddComponent<Rigidbody2D>();
         body.gravityScale = 0;

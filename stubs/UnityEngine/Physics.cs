@@ -126,9 +126,10 @@ namespace UnityEngine
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             var hit = new RaycastHit2D { distance = float.PositiveInfinity };
+            Vector2 unit = direction.normalized;
             foreach (var c in Colliders().Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
             {
-                float t = c.Ray(origin, direction.normalized, distance);
+                float t = c.Ray(origin, unit, distance);
                 if (t < hit.distance) hit = new RaycastHit2D { collider = c, distance = t };
             }
             return hit;
