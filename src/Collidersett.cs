@@ -4,6 +4,7 @@ using UnityEngine;
 /// Keeps the box collider the same size as a tiled or sliced sprite every frame, so resizing the
 /// sprite resizes its hitbox.
 /// </summary>
+[ExecuteInEditMode]
 public class Collidersett : MonoBehaviour
 {
     BoxCollider2D bx;
@@ -17,7 +18,6 @@ public class Collidersett : MonoBehaviour
     }
 
     // Update is called once per frame
-    [ExecuteInEditMode]
     void Update()
     {
         // Sprite size is in local units, matching the collider's local size.

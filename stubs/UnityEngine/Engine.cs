@@ -115,6 +115,7 @@ namespace UnityEngine
         public HeaderAttribute(string header) { }
     }
 
+    [AttributeUsage(AttributeTargets.Class)]
     public class ExecuteInEditMode : Attribute { }
 }
 
