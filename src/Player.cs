@@ -55,6 +55,8 @@ public class Player : MonoBehaviour
 
     public float suiheitime;
     bool hanare;
+    // Pole release presses, read in Update and kept until a pole's physics step uses them.
+    bool migiDown, hidariDown;
 
     // Start is called before the first frame update
     void Start()
@@ -69,6 +71,8 @@ public class Player : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        if (Input.GetButtonDown("migi")) migiDown = true;
+        if (Input.GetButtonDown("hidari")) hidariDown = true;
         // While dying, all input, clinging and raycasts are skipped; FixedUpdate handles the fall
         // and respawn.
         if (!deaing)
@@ -631,30 +635,32 @@ public class Player : MonoBehaviour
             suiheitime = suiheitime - Time.deltaTime * suiheitime * 8;
             // The same press that arms suiheitime also passes the check below, so one press of
             // migi or hidari throws the player off at 96.
-            if (Input.GetButtonDown("migi"))
+            if (migiDown)
             {
                 suiheitime = 2;
             }
             if (suiheitime > 0.01)
             {
-                if (Input.GetButtonDown("migi"))
+                if (migiDown)
                 {
                     hanare = true;
                     rd.velocity = new Vector2(96, 0);
                 }
             }
-            if (Input.GetButtonDown("hidari"))
+            if (hidariDown)
             {
                 suiheitime = -2;
             }
             if (suiheitime < -0.01)
             {
-                if (Input.GetButtonDown("hidari"))
+                if (hidariDown)
                 {
                     hanare = true;
                     rd.velocity = new Vector2(-96, 0);
                 }
             }
+
+            migiDown = hidariDown = false;
 
             // Until released the player is held on the pole's x.
             if (!hanare)
@@ -668,30 +674,31 @@ public class Player : MonoBehaviour
             an.SetBool("bou", true);
 
             suiheitime = suiheitime - Time.deltaTime * suiheitime * 8;
-            if (Input.GetButtonDown("migi"))
+            if (migiDown)
             {
                 suiheitime = 2;
             }
             if (suiheitime > 0.01)
             {
-                if (Input.GetButtonDown("migi"))
+                if (migiDown)
                 {
                     hanare = true;
                     rd.velocity = new Vector2(96, 0);
                 }
             }
-            if (Input.GetButtonDown("hidari"))
+            if (hidariDown)
             {
                 suiheitime = -2;
             }
             if (suiheitime < -0.01)
             {
-                if (Input.GetButtonDown("hidari"))
+                if (hidariDown)
                 {
                     hanare = true;
                     rd.velocity = new Vector2(-96, 0);
                 }
             }
+            migiDown = hidariDown = false;
 
             if (!hanare)
                 transform.position = new Vector2(collision.gameObject.transform.position.x, transform.position.y);
@@ -725,12 +732,14 @@ public class Player : MonoBehaviour
             muki = 0;
             hanare = false;
             suiheitime = 0;
+            migiDown = hidariDown = false;
         }
         if (collision.tag == "hasiraDown")
         {
             muki = 0;
             hanare = false;
             suiheitime = 0;
+            migiDown = hidariDown = false;
         }
         if (collision.tag == "Savepoint")
         {

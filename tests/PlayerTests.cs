@@ -109,7 +109,7 @@ public class PlayerTests
         Assert.Equal((0f, 32f, true), (player.transform.position.x, body.velocity.y, animator.GetBool("bou")));
         Assert.True(player.transform.position.y > 0);
         Input.PressButton("migi");
-        Engine.Step();
+        Engine.Step(2);
         Assert.Equal(new Vector2(96, 0), body.velocity);
         Engine.Step(10);
         Assert.False(animator.GetBool("bou"));
@@ -117,6 +117,7 @@ public class PlayerTests
         Engine.Step(5);
         Assert.Equal((100f, -32f, true), (player.transform.position.x, body.velocity.y, animator.GetBool("bou")));
         Input.PressButton("hidari");
+        Engine.Step(1, fixedSteps: 0);
         Engine.Step();
         Assert.Equal(new Vector2(-96, 0), body.velocity);
     }

@@ -7,8 +7,8 @@ namespace UnityEngine
         public static readonly List<GameObject> scene = new();
         static readonly List<(float due, Action act)> later = new();
 
-        /// <summary>Steps that many frames of 0.02 s, each with one fixed step.</summary>
-        public static void Step(int frames = 1)
+        /// <summary>Steps that many frames of 0.02 s, each with that many fixed steps.</summary>
+        public static void Step(int frames = 1, int fixedSteps = 1)
         {
             for (int i = 0; i < frames; i++)
             {
@@ -18,8 +18,11 @@ namespace UnityEngine
                     b.started = true;
                     b.Send("Start");
                 }
-                Send("FixedUpdate");
-                Physics2D.Step();
+                for (int f = 0; f < fixedSteps; f++)
+                {
+                    Send("FixedUpdate");
+                    Physics2D.Step();
+                }
                 Send("Update");
                 foreach (var (due, act) in later.Where(l => l.due <= Time.time + 0.001f).ToList())
                 {
