@@ -302,7 +302,7 @@ public class Player : MonoBehaviour
                 if (hit.collider.tag == "N_u")
                 {
                     huretoru = true;
-                    transform.rotation = Quaternion.Euler(0, 0, 180);
+                    transform.rotation = Quaternion.Euler(0, 0, 0);
                     muki = 8;
                     timer = 0;
                 }
@@ -331,7 +331,7 @@ public class Player : MonoBehaviour
                 if (hit.collider.tag == "S_u")
                 {
                     huretoru = true;
-                    transform.rotation = Quaternion.Euler(0, 0, 180);
+                    transform.rotation = Quaternion.Euler(0, 0, 0);
                     muki = 8;
                     timer = 0;
                 }
