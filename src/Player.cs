@@ -83,8 +83,8 @@ public class Player : MonoBehaviour
             RaycastHit2D hit = Physics2D.Raycast(transform.position, rayvect, raylong, l);
             // Down and up rays are relative to the current rotation, so while clinging they point
             // into and away from the surface.
-            RaycastHit2D hit5 = Physics2D.Raycast(transform.position, -transform.up, 10f, l);
-            RaycastHit2D hit6 = Physics2D.Raycast(transform.position, transform.up, 10, l);
+            RaycastHit2D hitDown = Physics2D.Raycast(transform.position, -transform.up, 10f, l);
+            RaycastHit2D hitUp = Physics2D.Raycast(transform.position, transform.up, 10, l);
             #region switch by muki
 
             //0下(いつもの挙動)
@@ -253,9 +253,9 @@ public class Player : MonoBehaviour
                 }
             }
             // The upward ray only recognises ceilings, letting a jump catch a ceiling overhead.
-            if (hit6)
+            if (hitUp)
             {
-                if (hit6.collider.tag == "N_s")
+                if (hitUp.collider.tag == "N_s")
                 {
                     huretoru = true;
                     transform.rotation = Quaternion.Euler(0, 0, 180);
@@ -263,7 +263,7 @@ public class Player : MonoBehaviour
                     timer = 0;
                 }
 
-                if (hit6.collider.tag == "S_s")
+                if (hitUp.collider.tag == "S_s")
                 {
                     huretoru = true;
                     transform.rotation = Quaternion.Euler(0, 0, 180);
@@ -483,11 +483,11 @@ public class Player : MonoBehaviour
             #region はなしてないとき
             // The down ray keeps the cling state while touching a magnetic surface; it is ignored
             // if the forward ray already hit something.
-            if (hit5)
+            if (hitDown)
             {
                 if (!hit)
                 {
-                    if (hit5.collider.tag == "N_l" | hit5.collider.tag == "N_s" | hit5.collider.tag == "N_r" | hit5.collider.tag == "N_u")
+                    if (hitDown.collider.tag == "N_l" | hitDown.collider.tag == "N_s" | hitDown.collider.tag == "N_r" | hitDown.collider.tag == "N_u")
                     {
                         // timer counts time spent clinging; for the first 0.1 s the forward ray
                         // length is zero so the surface just landed on is not re-detected as a
@@ -495,42 +495,42 @@ public class Player : MonoBehaviour
                         timer += Time.deltaTime;
                         huretoru = true;
                         hureteruN = true;
-                        if (hit5.collider.tag == "N_l")
+                        if (hitDown.collider.tag == "N_l")
                         {
                             muki = 2;
                         }
-                        if (hit5.collider.tag == "N_s")
+                        if (hitDown.collider.tag == "N_s")
                         {
                             muki = 4;
                         }
-                        if (hit5.collider.tag == "N_r")
+                        if (hitDown.collider.tag == "N_r")
                         {
                             muki = 6;
                         }
-                        if (hit5.collider.tag == "N_u")
+                        if (hitDown.collider.tag == "N_u")
                         {
                             muki = 8;
                         }
                     }
                     else
-                    if (hit5.collider.tag == "S_l" | hit5.collider.tag == "S_s" | hit5.collider.tag == "S_r" | hit5.collider.tag == "S_u")
+                    if (hitDown.collider.tag == "S_l" | hitDown.collider.tag == "S_s" | hitDown.collider.tag == "S_r" | hitDown.collider.tag == "S_u")
                     {
                         huretoru = true;
                         timer += Time.deltaTime;
                         hureteruN = false;
-                        if (hit5.collider.tag == "S_l")
+                        if (hitDown.collider.tag == "S_l")
                         {
                             muki = 2;
                         }
-                        if (hit5.collider.tag == "S_s")
+                        if (hitDown.collider.tag == "S_s")
                         {
                             muki = 4;
                         }
-                        if (hit5.collider.tag == "S_r")
+                        if (hitDown.collider.tag == "S_r")
                         {
                             muki = 6;
                         }
-                        if (hit5.collider.tag == "S_u")
+                        if (hitDown.collider.tag == "S_u")
                         {
                             muki = 8;
                         }
