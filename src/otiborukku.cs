@@ -37,7 +37,7 @@ public class otiborukku : MonoBehaviour
             // While the player is dying the block returns to its start and is frozen again, so it
             // can fall anew after respawn.
             transform.position = stpos;
-            rd.constraints = RigidbodyConstraints2D.FreezePosition | RigidbodyConstraints2D.FreezeRotation | RigidbodyConstraints2D.FreezeRotation;
+            rd.constraints = RigidbodyConstraints2D.FreezePosition | RigidbodyConstraints2D.FreezeRotation;
 
         }
     }
