@@ -4,7 +4,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The level objects' jobs, each on a fresh scene of the stand-in.</summary>
+/// <summary>What the level objects do, each on a fresh scene of the stand-in.</summary>
 public class LevelObjectTests
 {
     public LevelObjectTests() => Engine.Reset();

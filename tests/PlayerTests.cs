@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The player's jobs, on objects laid out as a level holds them.</summary>
+/// <summary>What the player does, on objects laid out as a level holds them.</summary>
 public class PlayerTests
 {
     public PlayerTests() => Engine.Reset();
